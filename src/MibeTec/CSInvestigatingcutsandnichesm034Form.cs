@@ -283,6 +283,11 @@ namespace MibeTec
         CreatePluginOnSelected createPluginOnSelected;
 
         /// <summary>
+        /// The filter files found when the dialog last loaded; PartHandler filters only by these.
+        /// </summary>
+        public static List<string> filters = new List<string>();
+
+        /// <summary>
         /// The order of these steps matters. The controls must exist before position, help and
         /// localization are attached, and the version text is set last so localization cannot
         /// overwrite it.
@@ -313,7 +318,7 @@ namespace MibeTec
             // Filter names are read from every standard property-file directory; "filters" is a
             // static member of this form, so each run replaces the shared list rather than adding
             // to it.
-            filters = EnvironmentFiles.GetMultiDirectoryFileList(EnvironmentFiles.GetStandardPropertyFileDirectories(), "mibetec_filter.info");
+            filters = EnvironmentFiles.GetMultiDirectoryFileList(EnvironmentFiles.GetStandardPropertyFileDirectories(), L.M908538_2);
 
             // Each filter name is added to all three filter lists in the same order, so a given
             // index means the same filter in each list. Calling this handler more than once adds

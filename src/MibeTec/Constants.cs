@@ -73,5 +73,12 @@ namespace MibeTec
         public static readonly Tekla.Structures.Geometry3d.Point    defaultXPoint = new Tekla.Structures.Geometry3d.Point(100, 0, 0),
                                                                     defaultYPoint = new Tekla.Structures.Geometry3d.Point(0, 100, 0),
                                                                     defaultZPoint = new Tekla.Structures.Geometry3d.Point(0, 0, 100);
+
+        /// <summary>
+        /// The plug-in assembly's version as text.
+        /// </summary>
+        public static string GetProtectedVersion() {
+            return typeof(Constants).Assembly.GetName().Version.ToString();
+        }
     }
 }
