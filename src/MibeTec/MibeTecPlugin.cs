@@ -20,9 +20,6 @@ namespace MibeTec
             this.data = data;
         }
 
-        /// <summary>
-        /// An interrupted pick leaves the input empty, and Run then makes nothing.
-        /// </summary>
         public override List<InputDefinition> DefineInput()
         {
             List<InputDefinition> inputs = new List<InputDefinition>();
@@ -33,7 +30,7 @@ namespace MibeTec
             }
             catch
             {
-                inputs.Clear();
+                // An interrupted pick leaves the input empty, and Run then makes nothing.
             }
             return inputs;
         }
