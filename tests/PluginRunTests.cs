@@ -188,13 +188,17 @@ public class PluginRunTests : Host
     [Fact]
     public void R10_RotatedBeamsAreScannedInTheirTurnedSystem()
     {
+        PluginFormBase.CurrentValues["nProfile"] = "20*20";
         Beam front = Beam(0);
-        ObliqueCut(front);
+        Box(front, new Point(850, 0, 100), new Point(1100, 0, 100), "120*300");
         Beam top = Beam(1000, "PL200*100", Position.RotationEnum.TOP);
         ObliqueCut(top);
 
-        Assert.Equal("200", Attribute(Assert.Single(Run(front)), "M541923"));
+        Solid niche = Assert.Single(Run(front)).GetSolid();
         Beam topChamfer = Assert.Single(Run(top));
+
+        Assert.Equal(new Point(850, -5, 20), niche.MinimumPoint);
+        Assert.Equal(new Point(870, 5, 40), niche.MaximumPoint);
         Assert.Equal("100", Attribute(topChamfer, "M541923"));
         Assert.Equal("200", Attribute(topChamfer, "M358911"));
     }
