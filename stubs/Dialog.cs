@@ -65,13 +65,7 @@ namespace Tekla.Structures.Dialog
             string text = null;
             if (binding != null)
                 CurrentValues.TryGetValue(binding.Key, out text);
-            if (typeof(T) == typeof(string))
-                return (T)(object)(text ?? "");
-            int intValue;
-            if (typeof(T) == typeof(int))
-                return (T)(object)(int.TryParse(text, out intValue) ? intValue : int.MinValue);
-            double doubleValue;
-            return (T)(object)(double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out doubleValue) ? doubleValue : int.MinValue);
+            return (T)Convert.ChangeType(text ?? "", typeof(T), CultureInfo.InvariantCulture);
         }
 
         private void Keep(IEnumerable<Binding> kept)

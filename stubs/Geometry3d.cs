@@ -60,7 +60,6 @@ namespace Tekla.Structures.Geometry3d
     public class LineSegment
     {
         public Point Point1, Point2;
-        public LineSegment() { }
         public LineSegment(Point p1, Point p2) { Point1 = p1; Point2 = p2; }
         public double Length() { return Distance.PointToPoint(Point1, Point2); }
     }
@@ -101,18 +100,6 @@ namespace Tekla.Structures.Geometry3d
             for (int i = 0; i < 3; i++)
                 r[i] = R[i, 0] * v[0] + R[i, 1] * v[1] + R[i, 2] * v[2] + T[i];
             return new Point(r[0], r[1], r[2]);
-        }
-
-        internal Matrix Then(Matrix next)
-        {
-            var m = new Matrix();
-            for (int i = 0; i < 3; i++)
-            {
-                for (int j = 0; j < 3; j++)
-                    m.R[i, j] = next.R[i, 0] * R[0, j] + next.R[i, 1] * R[1, j] + next.R[i, 2] * R[2, j];
-                m.T[i] = next.R[i, 0] * T[0] + next.R[i, 1] * T[1] + next.R[i, 2] * T[2] + next.T[i];
-            }
-            return m;
         }
 
         internal Vector TransformVector(Point v) { return new Vector(Transform(v) - Transform(new Point())); }

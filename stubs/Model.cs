@@ -87,15 +87,13 @@ namespace Tekla.Structures.Model
         }
     }
 
-    public class ModelObjectEnumerator : IEnumerator
+    public class ModelObjectEnumerator
     {
         private readonly List<ModelObject> items;
         private int index = -1;
         internal ModelObjectEnumerator(IEnumerable<ModelObject> objects) { items = objects.Where(o => o != null).ToList(); }
         public ModelObject Current { get { return items[index]; } }
-        object IEnumerator.Current { get { return Current; } }
         public bool MoveNext() { return ++index < items.Count; }
-        public void Reset() { index = -1; }
     }
 
     public abstract class ModelObject

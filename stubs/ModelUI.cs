@@ -25,7 +25,7 @@ namespace Tekla.Structures.Model.UI
 
     public class Picker
     {
-        public enum PickObjectEnum { PICK_ONE_OBJECT, PICK_ONE_PART }
+        public enum PickObjectEnum { PICK_ONE_PART }
 
         /// <summary>
         /// Throws, as an interrupted pick does, when nothing that can be picked is selected.
@@ -35,7 +35,7 @@ namespace Tekla.Structures.Model.UI
             foreach (Identifier id in ModelObjectSelector.Selected)
             {
                 ModelObject picked = new Model().SelectModelObject(id);
-                if (picked != null && (type != PickObjectEnum.PICK_ONE_PART || picked is Part))
+                if (picked != null && picked is Part)
                     return picked;
             }
             throw new ApplicationException("User interrupt");
