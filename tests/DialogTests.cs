@@ -98,8 +98,7 @@ public class DialogTests : Host
     [Fact]
     public void D3_ButtonsHandTheValuesOnAndSetsRoundTrip()
     {
-        Beam beam = Beam(0);
-        ObliqueCut(beam);
+        Beam beam = ObliqueCut(Beam(0));
         var form = OpenForm();
         var buttons = Field<OkApplyModifyGetOnOffCancel>(form, "okApplyControl");
         TextBox name = Field<TextBox>(form, "firstTextBox"), comment = Field<TextBox>(form, "fourthTextBox");

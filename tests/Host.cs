@@ -56,9 +56,10 @@ public abstract class Host : IDisposable
     /// <summary>
     /// The oblique end cut: a plane through x = 900 turned 45 degrees about the global Y axis.
     /// </summary>
-    protected static void ObliqueCut(Beam beam)
+    protected static Beam ObliqueCut(Beam beam)
     {
         Cut(beam, new CutPlane(), new Point(900, beam.StartPoint.Y, 0), new Vector(1, 0, 1), new Vector(0, -1, 0));
+        return beam;
     }
 
     protected static void Box(Beam beam, Point start, Point end, string profile)

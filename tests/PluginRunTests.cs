@@ -25,8 +25,7 @@ public class PluginRunTests : Host
         PluginFormBase.CurrentValues["cClass"] = "7";
         PluginFormBase.CurrentValues["cProfile"] = "D20";
         PluginFormBase.CurrentValues["cComment"] = "note";
-        Beam beam = Beam(0);
-        ObliqueCut(beam);
+        Beam beam = ObliqueCut(Beam(0));
 
         Beam chamfer = Assert.Single(Run(beam));
 
@@ -107,8 +106,7 @@ public class PluginRunTests : Host
         a.Name = "A";
         a.Modify();
         ObliqueCut(a);
-        Beam b = Beam(1000);
-        ObliqueCut(b);
+        Beam b = ObliqueCut(Beam(1000));
 
         Assert.Single(Run(a));
         Assert.Empty(Run(b));
@@ -122,8 +120,7 @@ public class PluginRunTests : Host
         values["UDA2Name"] = "count"; values["UDA2Type"] = "2"; values["UDA2Value"] = "7"; values["UDA2Part"] = "5";
         values["UDA3Name"] = "text"; values["UDA3Type"] = "0"; values["UDA3Value"] = "abc"; values["UDA3Part"] = "3";
         values["UDA4Type"] = "1"; values["UDA4Value"] = "2.5"; values["UDA4Part"] = "4";
-        Beam beam = Beam(0);
-        ObliqueCut(beam);
+        Beam beam = ObliqueCut(Beam(0));
 
         Beam chamfer = Assert.Single(Run(beam));
 
@@ -142,8 +139,7 @@ public class PluginRunTests : Host
         for (int mode = 0; mode < 3; mode++)
         {
             PluginFormBase.CurrentValues["PartAdd"] = mode.ToString();
-            beams.Add(Beam(mode * 1000));
-            ObliqueCut(beams[mode]);
+            beams.Add(ObliqueCut(Beam(mode * 1000)));
             made.Add(Assert.Single(Run(beams[mode])));
         }
 
@@ -161,8 +157,7 @@ public class PluginRunTests : Host
         PluginFormBase.CurrentValues["ChamferLength"] = "";
         PluginFormBase.CurrentValues["PartAdd"] = "9";
         PluginFormBase.CurrentValues["CFilter"] = "nosuch";
-        Beam beam = Beam(0);
-        ObliqueCut(beam);
+        Beam beam = ObliqueCut(Beam(0));
 
         Beam chamfer = Assert.Single(Run(beam));
 
@@ -174,8 +169,7 @@ public class PluginRunTests : Host
     [Fact]
     public void R9_NoPickOrAnUnselectableObjectMakesNothing()
     {
-        Beam beam = Beam(0);
-        ObliqueCut(beam);
+        Beam beam = ObliqueCut(Beam(0));
         int count = AllObjects().Count;
         List<Beam> made;
 
@@ -191,8 +185,7 @@ public class PluginRunTests : Host
         PluginFormBase.CurrentValues["nProfile"] = "20*20";
         Beam front = Beam(0);
         Box(front, new Point(850, 0, 100), new Point(1100, 0, 100), "120*300");
-        Beam top = Beam(1000, "PL200*100", Position.RotationEnum.TOP);
-        ObliqueCut(top);
+        Beam top = ObliqueCut(Beam(1000, "PL200*100", Position.RotationEnum.TOP));
 
         Solid niche = Assert.Single(Run(front)).GetSolid();
         Beam topChamfer = Assert.Single(Run(top));
