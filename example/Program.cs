@@ -38,7 +38,7 @@ static class Program
         Application.Run(new CSInvestigatingcutsandnichesm034Form());
         foreach (Beam beam in beams)
         {
-            int before = NextId();
+            int before = AllObjects().Max(o => o.Identifier.ID) + 1;
             new ModelObjectSelector().Select(new ArrayList { beam });
             Console.WriteLine("beam {0} {1}: run {2}", beam.Identifier.ID, beam.Name, PluginHost.Run(typeof(MibeTecPlugin)) ? "done" : "failed");
             Print(before, Console.Out);
@@ -100,13 +100,13 @@ static class Program
         return new Point(d(0), d(1), d(2));
     }
 
-    static int NextId()
+    static List<ModelObject> AllObjects()
     {
+        var objects = new List<ModelObject>();
         var all = new Model().GetAllObjects();
-        int last = 0;
         while (all.MoveNext())
-            last = Math.Max(last, all.Current.Identifier.ID);
-        return last + 1;
+            objects.Add(all.Current);
+        return objects;
     }
 
     /// <summary>
@@ -115,10 +115,7 @@ static class Program
     /// </summary>
     public static void Print(int from, TextWriter output)
     {
-        var objects = new List<ModelObject>();
-        var all = new Model().GetAllObjects();
-        while (all.MoveNext())
-            objects.Add(all.Current);
+        List<ModelObject> objects = AllObjects();
         foreach (Beam part in objects.OfType<Beam>().Where(b => b.Identifier.ID >= from))
         {
             output.WriteLine("  {0} {1} {2} -> {3}", part.Name, part.Profile.ProfileString, part.StartPoint, part.EndPoint);

@@ -71,7 +71,12 @@ namespace Tekla.Structures.Dialog
         private void Keep(IEnumerable<Binding> kept)
         {
             foreach (Binding b in kept)
-                CurrentValues[b.Key] = Convert.ToString(b.Control.GetType().GetProperty(b.Property).GetValue(b.Control), CultureInfo.InvariantCulture);
+                CurrentValues[b.Key] = ValueOf(b);
+        }
+
+        private static string ValueOf(Binding b)
+        {
+            return Convert.ToString(b.Control.GetType().GetProperty(b.Property).GetValue(b.Control), CultureInfo.InvariantCulture);
         }
 
         private void PutValues(Dictionary<string, string> values)
@@ -116,7 +121,7 @@ namespace Tekla.Structures.Dialog
         {
             string file = SetFile(name, GetType());
             Directory.CreateDirectory(Path.GetDirectoryName(file));
-            var lines = bindings.Select(b => b.Key + "\t" + Convert.ToString(b.Control.GetType().GetProperty(b.Property).GetValue(b.Control), CultureInfo.InvariantCulture));
+            var lines = bindings.Select(b => b.Key + "\t" + ValueOf(b));
             File.WriteAllLines(file, lines);
         }
 
