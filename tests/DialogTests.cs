@@ -140,6 +140,28 @@ public class DialogTests : Host
     }
 
     [Fact]
+    public void D3_EveryUdaTickShowsAndModifyTakesTheTickedValueAlone()
+    {
+        Beam beam = ObliqueCut(Beam(0));
+        var form = OpenForm();
+        GroupBox udas = Field<GroupBox>(form, "fifthGroupBox");
+        Field<TabControl>(form, "mainTabControl").SelectedTab = (TabPage)udas.Parent;
+        foreach (CheckBox tick in udas.Controls.OfType<CheckBox>())
+            Assert.Same(tick, udas.GetChildAtPoint(new System.Drawing.Point(tick.Left + tick.Width / 2, tick.Top + tick.Height / 2)));
+
+        Field<CheckBox>(form, "fortySecondCheckBox").Checked = true;
+        Field<TextBox>(form, "thirtySecondTextBox").Text = "ticked";
+        Field<TextBox>(form, "thirtyFourthTextBox").Text = "not ticked";
+        var buttons = Field<OkApplyModifyGetOnOffCancel>(form, "okApplyControl");
+        Click(buttons, "Modify");
+        Click(buttons, "Cancel");
+
+        Beam chamfer = Assert.Single(Run(beam));
+        Assert.Equal("ticked", Attribute(chamfer, MibeTec.Constants.uda1DefaultName));
+        Assert.Equal("", Attribute(chamfer, MibeTec.Constants.uda2DefaultName));
+    }
+
+    [Fact]
     public void D4_TabMovesTheFocusF1HasTheTopicAndThePositionIsKept()
     {
         var form = OpenForm();

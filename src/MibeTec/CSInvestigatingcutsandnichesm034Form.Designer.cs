@@ -731,7 +731,7 @@ namespace MibeTec
             this.fortyFirstCheckBox.TabIndex = 2;
             this.thirdComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
             this.thirdComboBox.Location = new Point(200, 38);
-            this.thirdComboBox.Size = new Size(140, 21);
+            this.thirdComboBox.Size = new Size(100, 21);
             this.thirdComboBox.TabIndex = 3;
             this.thirdComboBox.Items.AddRange(new object[] { "0", "1", "2", "3" });
             this.BindAttribute(this.thirdComboBox, "UDA1Type", "SelectedIndex", this.fortyFirstCheckBox);
@@ -763,7 +763,7 @@ namespace MibeTec
             this.fortyFifthCheckBox.TabIndex = 10;
             this.fifthComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
             this.fifthComboBox.Location = new Point(200, 62);
-            this.fifthComboBox.Size = new Size(140, 21);
+            this.fifthComboBox.Size = new Size(100, 21);
             this.fifthComboBox.TabIndex = 11;
             this.fifthComboBox.Items.AddRange(new object[] { "0", "1", "2", "3" });
             this.BindAttribute(this.fifthComboBox, "UDA2Type", "SelectedIndex", this.fortyFifthCheckBox);
@@ -795,7 +795,7 @@ namespace MibeTec
             this.fortyNinthCheckBox.TabIndex = 18;
             this.seventhComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
             this.seventhComboBox.Location = new Point(200, 86);
-            this.seventhComboBox.Size = new Size(140, 21);
+            this.seventhComboBox.Size = new Size(100, 21);
             this.seventhComboBox.TabIndex = 19;
             this.seventhComboBox.Items.AddRange(new object[] { "0", "1", "2", "3" });
             this.BindAttribute(this.seventhComboBox, "UDA3Type", "SelectedIndex", this.fortyNinthCheckBox);
@@ -827,7 +827,7 @@ namespace MibeTec
             this.fiftyThirdCheckBox.TabIndex = 26;
             this.ninthComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
             this.ninthComboBox.Location = new Point(200, 110);
-            this.ninthComboBox.Size = new Size(140, 21);
+            this.ninthComboBox.Size = new Size(100, 21);
             this.ninthComboBox.TabIndex = 27;
             this.ninthComboBox.Items.AddRange(new object[] { "0", "1", "2", "3" });
             this.BindAttribute(this.ninthComboBox, "UDA4Type", "SelectedIndex", this.fiftyThirdCheckBox);
@@ -859,7 +859,7 @@ namespace MibeTec
             this.fiftySeventhCheckBox.TabIndex = 34;
             this.eleventhComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
             this.eleventhComboBox.Location = new Point(200, 134);
-            this.eleventhComboBox.Size = new Size(140, 21);
+            this.eleventhComboBox.Size = new Size(100, 21);
             this.eleventhComboBox.TabIndex = 35;
             this.eleventhComboBox.Items.AddRange(new object[] { "0", "1", "2", "3" });
             this.BindAttribute(this.eleventhComboBox, "UDA5Type", "SelectedIndex", this.fiftySeventhCheckBox);
@@ -891,7 +891,7 @@ namespace MibeTec
             this.sixtyFirstCheckBox.TabIndex = 42;
             this.thirteenthComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
             this.thirteenthComboBox.Location = new Point(200, 158);
-            this.thirteenthComboBox.Size = new Size(140, 21);
+            this.thirteenthComboBox.Size = new Size(100, 21);
             this.thirteenthComboBox.TabIndex = 43;
             this.thirteenthComboBox.Items.AddRange(new object[] { "0", "1", "2", "3" });
             this.BindAttribute(this.thirteenthComboBox, "UDA6Type", "SelectedIndex", this.sixtyFirstCheckBox);
@@ -923,7 +923,7 @@ namespace MibeTec
             this.sixtyFifthCheckBox.TabIndex = 50;
             this.fifteenthComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
             this.fifteenthComboBox.Location = new Point(200, 182);
-            this.fifteenthComboBox.Size = new Size(140, 21);
+            this.fifteenthComboBox.Size = new Size(100, 21);
             this.fifteenthComboBox.TabIndex = 51;
             this.fifteenthComboBox.Items.AddRange(new object[] { "0", "1", "2", "3" });
             this.BindAttribute(this.fifteenthComboBox, "UDA7Type", "SelectedIndex", this.sixtyFifthCheckBox);
@@ -955,7 +955,7 @@ namespace MibeTec
             this.sixtyNinthCheckBox.TabIndex = 58;
             this.seventeenthComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
             this.seventeenthComboBox.Location = new Point(200, 206);
-            this.seventeenthComboBox.Size = new Size(140, 21);
+            this.seventeenthComboBox.Size = new Size(100, 21);
             this.seventeenthComboBox.TabIndex = 59;
             this.seventeenthComboBox.Items.AddRange(new object[] { "0", "1", "2", "3" });
             this.BindAttribute(this.seventeenthComboBox, "UDA8Type", "SelectedIndex", this.sixtyNinthCheckBox);
@@ -987,7 +987,7 @@ namespace MibeTec
             this.seventyThirdCheckBox.TabIndex = 66;
             this.nineteenthComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
             this.nineteenthComboBox.Location = new Point(200, 230);
-            this.nineteenthComboBox.Size = new Size(140, 21);
+            this.nineteenthComboBox.Size = new Size(100, 21);
             this.nineteenthComboBox.TabIndex = 67;
             this.nineteenthComboBox.Items.AddRange(new object[] { "0", "1", "2", "3" });
             this.BindAttribute(this.nineteenthComboBox, "UDA9Type", "SelectedIndex", this.seventyThirdCheckBox);
@@ -1019,7 +1019,7 @@ namespace MibeTec
             this.seventySeventhCheckBox.TabIndex = 74;
             this.twentyFirstComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
             this.twentyFirstComboBox.Location = new Point(200, 254);
-            this.twentyFirstComboBox.Size = new Size(140, 21);
+            this.twentyFirstComboBox.Size = new Size(100, 21);
             this.twentyFirstComboBox.TabIndex = 75;
             this.twentyFirstComboBox.Items.AddRange(new object[] { "0", "1", "2", "3" });
             this.BindAttribute(this.twentyFirstComboBox, "UDA10Type", "SelectedIndex", this.seventySeventhCheckBox);
@@ -1051,7 +1051,7 @@ namespace MibeTec
             this.eightyFirstCheckBox.TabIndex = 82;
             this.twentyThirdComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
             this.twentyThirdComboBox.Location = new Point(200, 278);
-            this.twentyThirdComboBox.Size = new Size(140, 21);
+            this.twentyThirdComboBox.Size = new Size(100, 21);
             this.twentyThirdComboBox.TabIndex = 83;
             this.twentyThirdComboBox.Items.AddRange(new object[] { "0", "1", "2", "3" });
             this.BindAttribute(this.twentyThirdComboBox, "UDA11Type", "SelectedIndex", this.eightyFirstCheckBox);
@@ -1083,7 +1083,7 @@ namespace MibeTec
             this.eightyFifthCheckBox.TabIndex = 90;
             this.twentyFifthComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
             this.twentyFifthComboBox.Location = new Point(200, 302);
-            this.twentyFifthComboBox.Size = new Size(140, 21);
+            this.twentyFifthComboBox.Size = new Size(100, 21);
             this.twentyFifthComboBox.TabIndex = 91;
             this.twentyFifthComboBox.Items.AddRange(new object[] { "0", "1", "2", "3" });
             this.BindAttribute(this.twentyFifthComboBox, "UDA12Type", "SelectedIndex", this.eightyFifthCheckBox);
@@ -1115,7 +1115,7 @@ namespace MibeTec
             this.eightyNinthCheckBox.TabIndex = 98;
             this.twentySeventhComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
             this.twentySeventhComboBox.Location = new Point(200, 326);
-            this.twentySeventhComboBox.Size = new Size(140, 21);
+            this.twentySeventhComboBox.Size = new Size(100, 21);
             this.twentySeventhComboBox.TabIndex = 99;
             this.twentySeventhComboBox.Items.AddRange(new object[] { "0", "1", "2", "3" });
             this.BindAttribute(this.twentySeventhComboBox, "UDA13Type", "SelectedIndex", this.eightyNinthCheckBox);
@@ -1147,7 +1147,7 @@ namespace MibeTec
             this.ninetyThirdCheckBox.TabIndex = 106;
             this.twentyNinthComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
             this.twentyNinthComboBox.Location = new Point(200, 350);
-            this.twentyNinthComboBox.Size = new Size(140, 21);
+            this.twentyNinthComboBox.Size = new Size(100, 21);
             this.twentyNinthComboBox.TabIndex = 107;
             this.twentyNinthComboBox.Items.AddRange(new object[] { "0", "1", "2", "3" });
             this.BindAttribute(this.twentyNinthComboBox, "UDA14Type", "SelectedIndex", this.ninetyThirdCheckBox);
@@ -1179,7 +1179,7 @@ namespace MibeTec
             this.ninetySeventhCheckBox.TabIndex = 114;
             this.thirtyFirstComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
             this.thirtyFirstComboBox.Location = new Point(200, 374);
-            this.thirtyFirstComboBox.Size = new Size(140, 21);
+            this.thirtyFirstComboBox.Size = new Size(100, 21);
             this.thirtyFirstComboBox.TabIndex = 115;
             this.thirtyFirstComboBox.Items.AddRange(new object[] { "0", "1", "2", "3" });
             this.BindAttribute(this.thirtyFirstComboBox, "UDA15Type", "SelectedIndex", this.ninetySeventhCheckBox);
