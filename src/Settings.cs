@@ -19,13 +19,13 @@ using T3D = Tekla.Structures.Geometry3d;
 /// </summary>
 class Settings
 {
-    Model Cs_model_copy_UA;
+    Model model;
     /// <summary>
     /// Starts true, so a Settings on which SelectInputObject was never called reports itself valid.
     /// </summary>
     bool found = true;
-    List<PluginBase.InputDefinition> inputs_copy_UA;
-    MibeTecPlugin Plugin_copy_UA;
+    List<PluginBase.InputDefinition> inputs;
+    MibeTecPlugin plugin;
     ModelObject selObj;
     public string ComponentName;
     public string ComponentClass;
@@ -128,8 +128,8 @@ class Settings
     public int Uda15Part;
     public Model Model
     {
-        get { return this.Cs_model_copy_UA; }
-        protected set { this.Cs_model_copy_UA = value; }
+        get { return this.model; }
+        protected set { this.model = value; }
     }
     public bool IsValid
     {
@@ -145,11 +145,11 @@ class Settings
     /// The plugin must be stored before GetDefaultPropertiesForUi runs, because every default check
     /// goes through its IsDefaultValue. A null plugin makes construction throw.
     /// </summary>
-    public Settings(MibeTecPlugin MibeTecPlugin, StructuresData structuresData)
+    public Settings(MibeTecPlugin plugin, StructuresData structuresData)
     {
         found = true;
-        Plugin_copy_UA = MibeTecPlugin;
-        Cs_model_copy_UA = new Model();
+        this.plugin = plugin;
+        model = new Model();
         GetDefaultPropertiesForUi(structuresData);
     }
 
@@ -162,12 +162,10 @@ class Settings
     {
         try
         {
-            inputs_copy_UA = inputs;
-            if (inputs_copy_UA != null && inputs_copy_UA.Count != 0)
+            this.inputs = inputs;
+            if (inputs != null && inputs.Count != 0)
             {
-                object obj = inputs[0].GetInput()
-                as Identifier;
-                SelectedObject = Cs_model_copy_UA.SelectModelObject((Identifier)obj);
+                SelectedObject = model.SelectModelObject(inputs[0].GetInput() as Identifier);
             }
             else
             {
@@ -294,17 +292,17 @@ class Settings
         Uda15Part = structuresData.UDA15Part;
         // Unset lengths become 10, so chamfer, notch and narrow-notch lengths never stay at the
         // plugin's unset value.
-        if (Plugin_copy_UA.IsDefaultValue(ChamferLength)) { ChamferLength = 10; };
-        if (Plugin_copy_UA.IsDefaultValue(NotchLength)) { NotchLength = 10; };
-        if (Plugin_copy_UA.IsDefaultValue(NarrowNotchLength)) { NarrowNotchLength = 10; };
+        if (plugin.IsDefaultValue(ChamferLength)) { ChamferLength = 10; };
+        if (plugin.IsDefaultValue(NotchLength)) { NotchLength = 10; };
+        if (plugin.IsDefaultValue(NarrowNotchLength)) { NarrowNotchLength = 10; };
         // PartAddMode must be 0..3, ChamferDimensionMode 0..2, each UDA type 0..3 and each UDA
         // part 0..7. Anything else, including an unset value, becomes 0.
         PartAddMode = CheckValidValue(PartAddMode, 3);
         // Attribute names left unset fall back to the names held in L.
-        if (Plugin_copy_UA.IsDefaultValue(IdAttribute)) { IdAttribute = L.M908538_5_10_0_0; };
-        if (Plugin_copy_UA.IsDefaultValue(HeightAttribute)) { HeightAttribute = L.M358911; };
-        if (Plugin_copy_UA.IsDefaultValue(WidthAttribute)) { WidthAttribute = L.M190222; };
-        if (Plugin_copy_UA.IsDefaultValue(LengthAttribute)) { LengthAttribute = L.M541923; };
+        if (plugin.IsDefaultValue(IdAttribute)) { IdAttribute = L.M908538_5_10_0_0; };
+        if (plugin.IsDefaultValue(HeightAttribute)) { HeightAttribute = L.M358911; };
+        if (plugin.IsDefaultValue(WidthAttribute)) { WidthAttribute = L.M190222; };
+        if (plugin.IsDefaultValue(LengthAttribute)) { LengthAttribute = L.M541923; };
         ChamferDimensionMode = CheckValidValue(ChamferDimensionMode, 2);
         Uda1Type = CheckValidValue(Uda1Type, 3);
         Uda2Type = CheckValidValue(Uda2Type, 3);
@@ -338,26 +336,26 @@ class Settings
         Uda15Part = CheckValidValue(Uda15Part, 7);
         // CheckValidValue has already turned an unset part into 0, so these lines keep that
         // result.
-        if (Plugin_copy_UA.IsDefaultValue(Uda1Part)) { Uda1Part = 0; }
-        if (Plugin_copy_UA.IsDefaultValue(Uda2Part)) { Uda2Part = 0; }
-        if (Plugin_copy_UA.IsDefaultValue(Uda3Part)) { Uda3Part = 0; }
-        if (Plugin_copy_UA.IsDefaultValue(Uda4Part)) { Uda4Part = 0; }
-        if (Plugin_copy_UA.IsDefaultValue(Uda5Part)) { Uda5Part = 0; }
-        if (Plugin_copy_UA.IsDefaultValue(Uda6Part)) { Uda6Part = 0; }
-        if (Plugin_copy_UA.IsDefaultValue(Uda7Part)) { Uda7Part = 0; }
-        if (Plugin_copy_UA.IsDefaultValue(Uda8Part)) { Uda8Part = 0; }
-        if (Plugin_copy_UA.IsDefaultValue(Uda9Part)) { Uda9Part = 0; }
-        if (Plugin_copy_UA.IsDefaultValue(Uda10Part)) { Uda10Part = 0; }
-        if (Plugin_copy_UA.IsDefaultValue(Uda11Part)) { Uda11Part = 0; }
-        if (Plugin_copy_UA.IsDefaultValue(Uda12Part)) { Uda12Part = 0; }
-        if (Plugin_copy_UA.IsDefaultValue(Uda13Part)) { Uda13Part = 0; }
-        if (Plugin_copy_UA.IsDefaultValue(Uda14Part)) { Uda14Part = 0; }
-        if (Plugin_copy_UA.IsDefaultValue(Uda15Part)) { Uda15Part = 0; }
+        if (plugin.IsDefaultValue(Uda1Part)) { Uda1Part = 0; }
+        if (plugin.IsDefaultValue(Uda2Part)) { Uda2Part = 0; }
+        if (plugin.IsDefaultValue(Uda3Part)) { Uda3Part = 0; }
+        if (plugin.IsDefaultValue(Uda4Part)) { Uda4Part = 0; }
+        if (plugin.IsDefaultValue(Uda5Part)) { Uda5Part = 0; }
+        if (plugin.IsDefaultValue(Uda6Part)) { Uda6Part = 0; }
+        if (plugin.IsDefaultValue(Uda7Part)) { Uda7Part = 0; }
+        if (plugin.IsDefaultValue(Uda8Part)) { Uda8Part = 0; }
+        if (plugin.IsDefaultValue(Uda9Part)) { Uda9Part = 0; }
+        if (plugin.IsDefaultValue(Uda10Part)) { Uda10Part = 0; }
+        if (plugin.IsDefaultValue(Uda11Part)) { Uda11Part = 0; }
+        if (plugin.IsDefaultValue(Uda12Part)) { Uda12Part = 0; }
+        if (plugin.IsDefaultValue(Uda13Part)) { Uda13Part = 0; }
+        if (plugin.IsDefaultValue(Uda14Part)) { Uda14Part = 0; }
+        if (plugin.IsDefaultValue(Uda15Part)) { Uda15Part = 0; }
         // Each filter name is checked against the property file list read from the standard
         // directories. Each call reads the directories again, so this runs three directory scans.
-        NarrowNotchFilter = CorrectOwerallFilterForMaterial(NarrowNotchFilter);
-        NotchFilter = CorrectOwerallFilterForMaterial(NotchFilter);
-        ComponentFilter = CorrectOwerallFilterForMaterial(ComponentFilter);
+        NarrowNotchFilter = CorrectFilterName(NarrowNotchFilter);
+        NotchFilter = CorrectFilterName(NotchFilter);
+        ComponentFilter = CorrectFilterName(ComponentFilter);
     }
     /// <summary>
     /// Returns val only when it is set and inside 0..maxValue, otherwise 0. Example:
@@ -366,25 +364,24 @@ class Settings
     /// </summary>
     int CheckValidValue(int val, int maxValue)
     {
-        bool t = Plugin_copy_UA.IsDefaultValue(val);
-        if (t)
+        if (plugin.IsDefaultValue(val))
             return 0;
         if (val < 0 || val > maxValue)
             return 0;
         return val;
     }
     /// <summary>
-    /// Returns the file at position inx in the property file list. When inx is 0 or less, or not
-    /// below the list count, it returns an empty string, so inx 0 always yields an empty string.
+    /// Returns the file at position index in the property file list. When index is 0 or less, or not
+    /// below the list count, it returns an empty string, so index 0 always yields an empty string.
     /// </summary>
-    string FilterFileIndent(int inx)
+    string FilterFileAt(int index)
     {
         string FileName = "";
-        if (inx > 0)
+        if (index > 0)
         {
             List<string> FileList = EnvironmentFiles.GetMultiDirectoryFileList(EnvironmentFiles.GetStandardPropertyFileDirectories(), L.M908538_2);
-            if (inx < FileList.Count)
-                FileName = FileList[inx];
+            if (index < FileList.Count)
+                FileName = FileList[index];
         }
         return FileName;
     }
@@ -393,7 +390,7 @@ class Settings
     /// compares case-sensitively, so a name differing only in letter case also falls back to
     /// L.M908538_3.
     /// </summary>
-    string CorrectOwerallFilterForMaterial(string Filter)
+    string CorrectFilterName(string Filter)
     {
         string strName = L.M908538_3;
         List<string> FileList = EnvironmentFiles.GetMultiDirectoryFileList(EnvironmentFiles.GetStandardPropertyFileDirectories(), L.M908538_2);
