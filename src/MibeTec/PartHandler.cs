@@ -62,7 +62,7 @@ namespace MibeTec
                 setPlane.AddPoints(new[] { mainPointOfBeam, XPointOfBeam, YPointOfBeam });
                 // The solid is read without edge chamfers so that the face polygons show only cuts
                 // and fittings and no rounding.
-                var polygons = ScanPolygons(((Part) currentScannedBeam.beam)
+                var polygons = ScanPolygons(currentScannedBeam.beam
                     .GetSolid(Solid.SolidCreationTypeEnum.NORMAL_WITHOUT_EDGECHAMFERS).GetFaceEnumerator());
                 foreach (var polygon in polygons)
                 {
@@ -142,8 +142,6 @@ namespace MibeTec
                 SortPolygons(chamferPolygons);
                 if (chamferPolygons.Count > 1)
                 {
-                    var anotherPlane = new PlaneFromPolygon(chamferPolygons[0]).plane;
-                    var plane2 = new PlaneFromPolygon(chamferPolygons[1]).plane;
                     List<Point> commonPoints = new List<Point>();
                     // The two faces meet along their shared corners. The first two shared corners
                     // become the ends of the notch marker.
@@ -374,7 +372,7 @@ namespace MibeTec
             // In the cut's local system, a face with every vertex at Z = 0 lies on the cut plane.
             // If several faces qualify, the last one wins. Vertices from all loops of a face are
             // collected into one polygon.
-            FaceEnumerator faceEnumerator = ((Part) beam).GetSolid().GetFaceEnumerator();
+            FaceEnumerator faceEnumerator = beam.GetSolid().GetFaceEnumerator();
             while (faceEnumerator.MoveNext())
             {
                 LoopEnumerator loopEnumerator = faceEnumerator.Current.GetLoopEnumerator();
@@ -409,7 +407,7 @@ namespace MibeTec
                     // If the beam's reference points are not fully axis-aligned in the current
                     // system, a chamfer marker is made. Otherwise a narrowing marker is made, but
                     // only when the cut is not flat across the beam's X.
-                    if (!IsBeamStrength(XPoint, YPoint, mainPoint))
+                    if (!IsAxisAligned(XPoint, YPoint, mainPoint))
                     {
                         if (!CSInvestigatingcutsandnichesm034Form.filters.Contains(data.chamfer.filter) ||
                             Operation.ObjectMatchesToFilter(beam, data.chamfer.filter))
@@ -417,7 +415,7 @@ namespace MibeTec
                             InsertChamfer(beam, cutPolygon.Points, mainPoint, XPoint);
                         }
                     }
-                    else if (CutIsMulti(cutPolygon.Points, beam))
+                    else if (CutRunsAlongBeam(cutPolygon.Points, beam))
                     {
                         if (!CSInvestigatingcutsandnichesm034Form.filters.Contains(data.narrowing.filter) ||
                             Operation.ObjectMatchesToFilter(beam, data.narrowing.filter))
@@ -435,14 +433,14 @@ namespace MibeTec
         /// This returns false only when the first three points share one X in the beam system,
         /// meaning the cut lies across the beam. With fewer than three points it returns true.
         /// </summary>
-        private bool CutIsMulti(ArrayList points, Beam beam)
+        private bool CutRunsAlongBeam(ArrayList points, Beam beam)
         {
             bool result = true;
             if (points.Count > 2)
             {
-                SetPlane _setPlane = new SetPlane(model);
-                _setPlane.AddArrayList(points);
-                _setPlane.Begin(beam.GetCoordinateSystem());
+                SetPlane beamPlane = new SetPlane(model);
+                beamPlane.AddArrayList(points);
+                beamPlane.Begin(beam.GetCoordinateSystem());
                 Point point1 = points[0] as Point;
                 Point point2 = points[1] as Point;
                 Point point3 = points[2] as Point;
@@ -450,7 +448,7 @@ namespace MibeTec
                 {
                     result = false;
                 }
-                _setPlane.End();
+                beamPlane.End();
             }
             return result;
         }
@@ -540,7 +538,7 @@ namespace MibeTec
             Point endPoint;
             // The marker extends away from the beam's solid. If the whole solid lies at or below Z
             // = 0 it goes up, otherwise it goes down.
-            if (Compare.LE(((Part) currentBeam).GetSolid().MinimumPoint.Z, 0) && Compare.LE(((Part) currentBeam).GetSolid().MaximumPoint.Z, 0))
+            if (Compare.LE(currentBeam.GetSolid().MinimumPoint.Z, 0) && Compare.LE(currentBeam.GetSolid().MaximumPoint.Z, 0))
             {
                 endPoint = new Point(startPoint.X, startPoint.Y, startPoint.Z + data.narrowing.length);
             }
@@ -564,7 +562,7 @@ namespace MibeTec
             // succeeded.
             if (newNarrowing.Insert())
             {
-                HandleBeamStrength(currentBeam, newNarrowing);
+                JoinToBeam(currentBeam, newNarrowing);
                 WriteCutProperties(newNarrowing, data.narrowing.comment, Constants.partTypes.NARROWING);
             }
         }
@@ -634,7 +632,7 @@ namespace MibeTec
             }
 
             Point endPoint;
-            if (Compare.LE(((Part) currentBeam).GetSolid().MinimumPoint.Z, 0) && Compare.LE(((Part) currentBeam).GetSolid().MaximumPoint.Z, 0))
+            if (Compare.LE(currentBeam.GetSolid().MinimumPoint.Z, 0) && Compare.LE(currentBeam.GetSolid().MaximumPoint.Z, 0))
             {
                 endPoint = new Point(startPoint.X, startPoint.Y, startPoint.Z + data.chamfer.length);
             }
@@ -660,7 +658,7 @@ namespace MibeTec
             newChamfer.Position.Depth = Position.DepthEnum.MIDDLE;
             if (newChamfer.Insert())
             {
-                HandleBeamStrength(currentBeam, newChamfer);
+                JoinToBeam(currentBeam, newChamfer);
                 WriteCutProperties(newChamfer, data.chamfer.comment, Constants.partTypes.CHAMFER);
             }
         }
@@ -676,9 +674,9 @@ namespace MibeTec
             Point mainPoint,
             Point XPoint)
         {
-            Beam newCut = new Beam();
-            newCut.StartPoint = new Point(firstPoint);
-            newCut.EndPoint = new Point(secondPoint);
+            Beam newNotch = new Beam();
+            newNotch.StartPoint = new Point(firstPoint);
+            newNotch.EndPoint = new Point(secondPoint);
             // A positive notch length recentres the marker on the shared edge, measured along the
             // edge direction. For example, ends at X 0 and 200 with a length of 100 give X 50 to
             // 150. Otherwise the marker spans the whole edge.
@@ -688,25 +686,25 @@ namespace MibeTec
                 var normalDirection = Geo.GetNormalVectorInPlane(notchDirection, new Vector(100, 100, 100));
                 // Both end points are registered before Begin so that their X is read and set
                 // along the notch edge.
-                setPlane.AddPoints(new[] { newCut.StartPoint, newCut.EndPoint });
+                setPlane.AddPoints(new[] { newNotch.StartPoint, newNotch.EndPoint });
                 setPlane.Begin(new CoordinateSystem(firstPoint, notchDirection, normalDirection));
                 double middleX = (firstPoint.X + secondPoint.X) / 2;
-                newCut.StartPoint.X = middleX - data.notch.length / 2;
-                newCut.EndPoint.X = middleX + data.notch.length / 2;
+                newNotch.StartPoint.X = middleX - data.notch.length / 2;
+                newNotch.EndPoint.X = middleX + data.notch.length / 2;
                 setPlane.End();
             }
 
-            newCut.Profile.ProfileString = data.notch.profile;
-            newCut.Material.MaterialString = data.notch.material;
-            newCut.Class = data.notch.classValue;
-            newCut.Name = data.notch.name;
-            newCut.PartNumber.Prefix = data.notch.prefix;
-            newCut.PartNumber.StartNumber = data.notch.startNumber;
-            newCut.Position.Depth = Position.DepthEnum.BEHIND;
-            newCut.Position.Plane = Position.PlaneEnum.RIGHT;
-            newCut.AssemblyNumber.Prefix = data.notch.prefixA;
-            newCut.AssemblyNumber.StartNumber = data.notch.startNumberA;
-            if (!newCut.Insert())
+            newNotch.Profile.ProfileString = data.notch.profile;
+            newNotch.Material.MaterialString = data.notch.material;
+            newNotch.Class = data.notch.classValue;
+            newNotch.Name = data.notch.name;
+            newNotch.PartNumber.Prefix = data.notch.prefix;
+            newNotch.PartNumber.StartNumber = data.notch.startNumber;
+            newNotch.Position.Depth = Position.DepthEnum.BEHIND;
+            newNotch.Position.Plane = Position.PlaneEnum.RIGHT;
+            newNotch.AssemblyNumber.Prefix = data.notch.prefixA;
+            newNotch.AssemblyNumber.StartNumber = data.notch.startNumberA;
+            if (!newNotch.Insert())
             {
                 return;
             }
@@ -746,8 +744,6 @@ namespace MibeTec
                 innerPolygon = firstPolygon;
             }
 
-            var outerPlane = new PlaneFromPolygon(outerPolygon).plane;
-            var innerPlane = new PlaneFromPolygon(innerPolygon).plane;
                         
             // The neighbour of firstPoint on the outer face with the larger Y change sets the
             // second axis of the marker's local system. If firstPoint is not found, index -1 gives
@@ -780,25 +776,22 @@ namespace MibeTec
                 }
             }
 
-            var p1 = ((Part) newCut).GetSolid().MinimumPoint;
-            var p2 = ((Part) newCut).GetSolid().MaximumPoint;
-            
             // The marker is selected again before its solid is read, so that the bounds match its
             // current position.
-            newCut.Select();
+            newNotch.Select();
             
             
             // If the whole marker solid is on the negative Y side, the LEFT/RIGHT plane is swapped
             // to move it back onto the beam.
-            if (Compare.LE(newCut.GetSolid().MinimumPoint.Y, 0) && Compare.LE(newCut.GetSolid().MaximumPoint.Y,0))
+            if (Compare.LE(newNotch.GetSolid().MinimumPoint.Y, 0) && Compare.LE(newNotch.GetSolid().MaximumPoint.Y,0))
             {
-                if (newCut.Position.Plane == Position.PlaneEnum.LEFT)
+                if (newNotch.Position.Plane == Position.PlaneEnum.LEFT)
                 {
-                    newCut.Position.Plane = Position.PlaneEnum.RIGHT;
+                    newNotch.Position.Plane = Position.PlaneEnum.RIGHT;
                 }
                 else
                 {
-                    newCut.Position.Plane = Position.PlaneEnum.LEFT;
+                    newNotch.Position.Plane = Position.PlaneEnum.LEFT;
                 }
 
                 needModify = true;
@@ -806,7 +799,7 @@ namespace MibeTec
 
             if (needModify)
             {
-                newCut.Modify();
+                newNotch.Modify();
                 needModify = false;
             }
 
@@ -819,18 +812,18 @@ namespace MibeTec
 
             
             // The marker is selected again because the Modify above may have moved it.
-            newCut.Select();
+            newNotch.Select();
             // If the whole solid is at or below Z = 0, the depth is swapped between BEHIND and
             // FRONT.
-            if (Compare.LE(newCut.GetSolid().MinimumPoint.Z, 0) && Compare.LE((newCut.GetSolid()).MaximumPoint.Z,0))
+            if (Compare.LE(newNotch.GetSolid().MinimumPoint.Z, 0) && Compare.LE(newNotch.GetSolid().MaximumPoint.Z,0))
             {
-                if (newCut.Position.Depth == Position.DepthEnum.BEHIND)
+                if (newNotch.Position.Depth == Position.DepthEnum.BEHIND)
                 {
-                    newCut.Position.Depth = Position.DepthEnum.FRONT;
+                    newNotch.Position.Depth = Position.DepthEnum.FRONT;
                 }
                 else
                 {
-                    newCut.Position.Depth = Position.DepthEnum.BEHIND;
+                    newNotch.Position.Depth = Position.DepthEnum.BEHIND;
                 }
 
                 needModify = true;
@@ -838,7 +831,7 @@ namespace MibeTec
 
             if (needModify)
             {
-                newCut.Modify();
+                newNotch.Modify();
             }
 
             if (needInverting)
@@ -847,7 +840,7 @@ namespace MibeTec
             }
 
             setPlane.End();
-            HandleBeamStrength(currentBeam, newCut);
+            JoinToBeam(currentBeam, newNotch);
             
             // If the first polygon is not flat in Y, it becomes the outer face again, regardless
             // of the height comparison above.
@@ -883,7 +876,7 @@ namespace MibeTec
             data.udaLength.value = ((int)Math.Round(edgeDistance.FirstPolygonMinDistance)).ToString();
             data.udaHeight.value = ((int)Math.Round(edgeDistance.SecondPolygonMinDistance)).ToString();
             data.udaWidth.value = ((int)Math.Round(edgeDistance.MinSpanLength)).ToString();
-            WriteCutProperties(newCut,data.notch.comment,Constants.partTypes.NOTCH);
+            WriteCutProperties(newNotch,data.notch.comment,Constants.partTypes.NOTCH);
         }
 
         /// <summary>
@@ -891,24 +884,24 @@ namespace MibeTec
         /// the beam's assembly, and any other value adds the marker's own assembly as a
         /// sub-assembly.
         /// </summary>
-        private void HandleBeamStrength(Beam currentBeam, Beam Rebate)
+        private void JoinToBeam(Beam currentBeam, Beam marker)
         {
             if (Data.addPartBy == 2)
             {
                 //--add weld--------
-              var plateWeld = new Weld {MainObject = currentBeam, SecondaryObject = Rebate};
+              var plateWeld = new Weld {MainObject = currentBeam, SecondaryObject = marker};
                 plateWeld.Insert();
             }
             else if(Data.addPartBy == 1)
             {
                 var currentAssembly = currentBeam.GetAssembly();
-                currentAssembly.Add(Rebate);
+                currentAssembly.Add(marker);
                 currentAssembly.Modify();
             }
             else
             {
                 Assembly currentAssembly = currentBeam.GetAssembly();
-                currentAssembly.Add(Rebate.GetAssembly());
+                currentAssembly.Add(marker.GetAssembly());
                 currentAssembly.Modify();
             }
         }
@@ -921,34 +914,34 @@ namespace MibeTec
         private double GetDimension(ArrayList polygon, Constants.dimensionTypes whichDimension)
         {
             double dimension=0;
-            { double tempDimension = 0;
+            { double lengthSum = 0;
                 int dimensionCounter = 0;
                 for (int i = 0; i < polygon.Count; i++)
                 {
-                    double tempTemp = 0;
+                    double edgeLength = 0;
                     if (whichDimension == Constants.dimensionTypes.WIDTH)
                     {
                         if (Compare.ZR(
                                 Math.Abs(((Point) polygon[i]).Z - ((Point) polygon[(i + 1) % polygon.Count]).Z)))
-                            tempTemp = Math.Abs(((Point) polygon[i]).X - ((Point) polygon[(i + 1) % polygon.Count]).X);
+                            edgeLength = Math.Abs(((Point) polygon[i]).X - ((Point) polygon[(i + 1) % polygon.Count]).X);
                     }
                     else if (whichDimension == Constants.dimensionTypes.HEIGHT)
                     {
-                        tempTemp = Math.Abs(((Point) polygon[i]).Y - ((Point) polygon[(i + 1) % polygon.Count]).Y);
+                        edgeLength = Math.Abs(((Point) polygon[i]).Y - ((Point) polygon[(i + 1) % polygon.Count]).Y);
                     }
                     else
                     {
-                        tempTemp = Math.Abs(((Point) polygon[i]).Z - ((Point) polygon[(i + 1) % polygon.Count]).Z);
+                        edgeLength = Math.Abs(((Point) polygon[i]).Z - ((Point) polygon[(i + 1) % polygon.Count]).Z);
                     }
 
-                    if (Compare.GT(tempTemp, 0))
+                    if (Compare.GT(edgeLength, 0))
                     {
                         dimensionCounter++;
-                        tempDimension += tempTemp;
+                        lengthSum += edgeLength;
                     }
                 }
 
-                dimension = tempDimension / dimensionCounter;
+                dimension = lengthSum / dimensionCounter;
             }
 
             return dimension;
@@ -992,7 +985,7 @@ namespace MibeTec
         /// This returns true only when both vectors from c are parallel or perpendicular to all
         /// three default axes at once.
         /// </summary>
-        private bool IsBeamStrength(Point a, Point b, Point c)
+        private bool IsAxisAligned(Point a, Point b, Point c)
         {
             var isXVector = IsParallel(new Vector(a - c), new Vector(Constants.defaultXPoint));
             var isYVector = IsParallel(new Vector(a - c), new Vector(Constants.defaultYPoint));
@@ -1009,20 +1002,16 @@ namespace MibeTec
         private bool IsParallel(Vector first, Vector second)
         {
             var angleInDegrees = AngleExtensions.ToDegrees(first.GetAngleBetween(second));
-            return AngleBeginsEndsWith90Grad(angleInDegrees);
+            return IsMultipleOf90Degrees(angleInDegrees);
         }
 
-        private bool AngleBeginsEndsWith90Grad(double angle)
+        private bool IsMultipleOf90Degrees(double angle)
         {
             if (Compare.ZR(angle)) return true;
-            var angleEndsWith90 = Compare.EQ(angle, 90);
-            if (angleEndsWith90) return true;
-            var angleEndsWith180 = Compare.EQ(angle, 180);
-            if (angleEndsWith180) return true;
-            var angleEndsWith270 = Compare.EQ(angle, 270);
-            if (angleEndsWith270) return true;
-            var angleEndsWith360 = Compare.EQ(angle, 360);
-            return angleEndsWith360;
+            if (Compare.EQ(angle, 90)) return true;
+            if (Compare.EQ(angle, 180)) return true;
+            if (Compare.EQ(angle, 270)) return true;
+            return Compare.EQ(angle, 360);
         }
     }
 }
