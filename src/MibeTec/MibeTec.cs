@@ -47,7 +47,7 @@ namespace MibeTec {
             PlaneFromPolygon polygonPlane = new PlaneFromPolygon(inputPolygon);
             planePoint = null;
             Tekla.Structures.Geometry3d.Point zeroPoint = new Tekla.Structures.Geometry3d.Point(0, 0, 0);
-            Tekla.Structures.Geometry3d.Point xAxisPoint = new Tekla.Structures.Geometry3d.Point(100, 0, 0);
+            Tekla.Structures.Geometry3d.Point xAxisPoint = new Tekla.Structures.Geometry3d.Point(Constants.defaultXPoint);
             // These two points are added before Begin, so the vector between them later shows how
             // the global X axis lies in the outline's local system.
             actualPlane.AddPoints(new Tekla.Structures.Geometry3d.Point[] {
@@ -65,15 +65,15 @@ namespace MibeTec {
             Tekla.Structures.Model.Polygon flatPolygon = new Tekla.Structures.Model.Polygon();
             List<Tekla.Structures.Geometry3d.LineSegment> lines;
             double lengthSum;
-            int sect_step;
+            int sectionCount;
             double range;
-            Vector zeroToPoint2;
+            Vector globalXAxis;
             double angle;
             for (int i = 0; i < inputPolygon.Points.Count; i++) {
                 double x = (inputPolygon.Points[i] as Tekla.Structures.Geometry3d.Point).X;
                 double y = (inputPolygon.Points[i] as Tekla.Structures.Geometry3d.Point).Y;
                 // The flat copy drops Z, so the 2D cuts below work in the local plane only.
-                flatPolygon.Points.Add(new Tekla.Structures.Geometry3d.Point((inputPolygon.Points[i] as Tekla.Structures.Geometry3d.Point).X, (inputPolygon.Points[i] as Tekla.Structures.Geometry3d.Point).Y));
+                flatPolygon.Points.Add(new Tekla.Structures.Geometry3d.Point(x, y));
                 if (Compare.GT(x, maxX)) {
                     maxX = x;
                 }
@@ -116,28 +116,28 @@ namespace MibeTec {
             // of 400 they sit at the scan offset, 100, 200, 300 and 400 minus the offset. The
             // offset keeps the outer lines off the edges.
             lengthSum = 0;
-            sect_step = 0;
+            sectionCount = 0;
             range = Math.Abs(maxX - minX);
-            List<double> section_step = new List<double>();
-            section_step.Add(Constants.polygonScanOffset);
-            section_step.Add(range / 4);
-            section_step.Add(range / 2);
-            section_step.Add(range * 0.75);
-            section_step.Add(range - Constants.polygonScanOffset);
-            foreach (double step in section_step) {
+            List<double> heightSteps = new List<double>();
+            heightSteps.Add(Constants.polygonScanOffset);
+            heightSteps.Add(range / 4);
+            heightSteps.Add(range / 2);
+            heightSteps.Add(range * 0.75);
+            heightSteps.Add(range - Constants.polygonScanOffset);
+            foreach (double step in heightSteps) {
                 List<Tekla.Structures.Geometry3d.LineSegment> result = Geo.CutLineByPolygon2D(new Tekla.Structures.Geometry3d.LineSegment(new Tekla.Structures.Geometry3d.Point(minX + step, minY - 100), new Tekla.Structures.Geometry3d.Point(minX + step, maxY + 100)), flatPolygon, true, false);
                 if (result != null) {
                     foreach (Tekla.Structures.Geometry3d.LineSegment line in result) {
                         lengthSum = lengthSum + line.Length();
-                        sect_step = sect_step + 1;
+                        sectionCount = sectionCount + 1;
                     }
                 }
             }
-            // If no line crosses the outline, sect_step stays 0 and the division gives NaN or
+            // If no line crosses the outline, sectionCount stays 0 and the division gives NaN or
             // infinity rather than an exception.
-            height = lengthSum / sect_step;
+            height = lengthSum / sectionCount;
             lengthSum = 0;
-            sect_step = 0;
+            sectionCount = 0;
             // The width is sampled in the same way with horizontal lines across the Y range.
             range = Math.Abs(maxY - minY);
             List<double> widthSteps = new List<double>();
@@ -151,21 +151,21 @@ namespace MibeTec {
                 if (result != null && result.Count > 0) {
                     foreach (Tekla.Structures.Geometry3d.LineSegment line in result) {
                         lengthSum = lengthSum + line.Length();
-                        sect_step = sect_step + 1;
+                        sectionCount = sectionCount + 1;
                     }
                 }
             }
             // The same zero-count case applies here.
-            width = lengthSum / sect_step;
-            zeroToPoint2 = new Vector(xAxisPoint - zeroPoint);
+            width = lengthSum / sectionCount;
+            globalXAxis = new Vector(xAxisPoint - zeroPoint);
             // The angle is between local Y and the global X direction. At 45 degrees or less, or
             // 135 or more, X lies closer to local Y, so width and height are swapped to follow the
             // global X axis.
-            angle = new Vector(0, 100, 0).GetAngleBetween(zeroToPoint2).ToDegrees();
+            angle = new Vector(Constants.defaultYPoint).GetAngleBetween(globalXAxis).ToDegrees();
             if (Compare.LE(angle, 45) || Compare.GE(angle, 135)) {
-                double peek = width;
+                double swap = width;
                 width = height;
-                height = peek;
+                height = swap;
             }
             // Ends the local coordinate system. planePoint stays in local coordinates.
             actualPlane.End();

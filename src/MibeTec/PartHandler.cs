@@ -335,7 +335,7 @@ namespace MibeTec
                         // Cuts whose plane is parallel to the local YZ plane are skipped. The
                         // fixed vectors only set the plane's axes (Z and Y through the beam
                         // origin); their length of 100 does not matter.
-                        if (!Parallel.PlaneToPlane(new GeometricPlane(cutCoordinateSystem.Origin,cutCoordinateSystem.AxisX,cutCoordinateSystem.AxisY),new GeometricPlane(pMainPoint,new Vector(0,0,100),new Vector(0,100,0))))
+                        if (!Parallel.PlaneToPlane(new GeometricPlane(cutCoordinateSystem.Origin,cutCoordinateSystem.AxisX,cutCoordinateSystem.AxisY),new GeometricPlane(pMainPoint,new Vector(Constants.defaultZPoint),new Vector(Constants.defaultYPoint))))
                         {
                             data.udaID.value = beam.Identifier.ID.ToString();
                             HandleCutPart(cut,pMainPoint, pXPoint, pYPoint, beam, polygons,null);  
