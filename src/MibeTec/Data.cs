@@ -136,9 +136,9 @@ namespace MibeTec
                         // The exact runtime type is compared, so a subclass of these boolean types
                         // falls into no list.
                         if (item.GetType() == typeof(Tekla.Structures.Model.CutPlane))
-                            cuts.Add(item as Tekla.Structures.Model.CutPlane);
+                            cuts.Add(item);
                         else if (item.GetType() == typeof(Tekla.Structures.Model.Fitting))
-                            fittings.Add(item as Tekla.Structures.Model.Fitting);
+                            fittings.Add(item);
                         else if (item.GetType() == typeof(Tekla.Structures.Model.BooleanPart))
                             booleanParts.Add(item as Tekla.Structures.Model.BooleanPart);
                     }
