@@ -75,7 +75,7 @@ public class DialogTests : Host
     [Fact]
     public void D2_PickButtonsOpenTheirPickerAndWriteTheChoice()
     {
-        var fields = new[] { "firstValueTextBox", "secondValueTextBox", "thirdValueTextBox", "fourthValueTextBox", "twentiethTextBox", "twentySecondTextBox" };
+        var fields = new[] { "firstValueTextBox", "secondValueTextBox", "thirdValueTextBox", "fourthValueTextBox", "fifthValueTextBox", "sixthValueTextBox" };
         var buttons = new[] { "firstButton", "secondButton", "thirdButton", "fourthButton", "fifthButton", "sixthButton" };
         using (var form = OpenForm())
         {

@@ -107,14 +107,14 @@ namespace MibeTec
         private Button fifthButton;
         private Label twentyFirstLabel;
         private CheckBox twentyEighthCheckBox;
-        private TextBox twentiethTextBox;
+        private TextBox fifthValueTextBox;
         private Label twentySecondLabel;
         private CheckBox twentyNinthCheckBox;
         private TextBox twentyFirstTextBox;
         private Button sixthButton;
         private Label twentyThirdLabel;
         private CheckBox thirtiethCheckBox;
-        private TextBox twentySecondTextBox;
+        private TextBox sixthValueTextBox;
         private Label twentyFourthLabel;
         private CheckBox thirtyFirstCheckBox;
         private TextBox twentyThirdTextBox;
@@ -325,7 +325,7 @@ namespace MibeTec
             // every name again, because the lists are never cleared first.
             foreach (string filter in CSInvestigatingcutsandnichesm034Form.filters)
             {
-                int index1 = firstFilterComboBox.Items.Add(filter);
+                firstFilterComboBox.Items.Add(filter);
                 secondFilterComboBox.Items.Add(filter);
                 thirdFilterComboBox.Items.Add(filter);
             }
@@ -338,14 +338,11 @@ namespace MibeTec
 
             // The saved attribute value is read only after the lists are filled. Selecting it
             // before the items exist would find no match and leave the list with no selection.
-            var filter2 = GetAttributeValue<string>(firstFilterComboBox);
-            SelectComboItem(firstFilterComboBox, filter2);
+            SelectComboItem(firstFilterComboBox, GetAttributeValue<string>(firstFilterComboBox));
 
-            var filter3 = GetAttributeValue<string>(secondFilterComboBox);
-            SelectComboItem(secondFilterComboBox, filter3);
+            SelectComboItem(secondFilterComboBox, GetAttributeValue<string>(secondFilterComboBox));
 
-            var filter4 = GetAttributeValue<string>(thirdFilterComboBox);
-            SelectComboItem(thirdFilterComboBox, filter4);
+            SelectComboItem(thirdFilterComboBox, GetAttributeValue<string>(thirdFilterComboBox));
         }
 
         /// <summary>
@@ -355,9 +352,7 @@ namespace MibeTec
         void TransformFirstValueText(object sender, EventArgs e)
         {
             var value = firstValueTextBox.Text;
-            var cs = new ProfilePicker();
-
-            value = cs.PickProfile(value);
+            value = new ProfilePicker().PickProfile(value);
             firstValueTextBox.Text = value;
 
             firstValueTextBox.Select();
@@ -370,9 +365,7 @@ namespace MibeTec
         void TransformSecondValueText(object sender, EventArgs e)
         {
             var value = secondValueTextBox.Text;
-            var cs = new MaterialPicker();
-
-            value = cs.PickMaterial(value);
+            value = new MaterialPicker().PickMaterial(value);
             secondValueTextBox.Text = value;
 
             secondValueTextBox.Select();
@@ -381,9 +374,7 @@ namespace MibeTec
         void TransformThirdValueText(object sender, EventArgs e)
         {
             var value = thirdValueTextBox.Text;
-            var cs = new ProfilePicker();
-
-            value = cs.PickProfile(value);
+            value = new ProfilePicker().PickProfile(value);
             thirdValueTextBox.Text = value;
 
             thirdValueTextBox.Select();
@@ -392,39 +383,28 @@ namespace MibeTec
         void TransformFourthValueText(object sender, EventArgs e)
         {
             var value = fourthValueTextBox.Text;
-            var cs = new MaterialPicker();
-
-            value = cs.PickMaterial(value);
+            value = new MaterialPicker().PickMaterial(value);
             fourthValueTextBox.Text = value;
 
             fourthValueTextBox.Select();
         }
 
-        /// <summary>
-        /// The fifth and sixth pickers work on twentiethTextBox and twentySecondTextBox rather than
-        /// on fields with "Value" in their names. Any change to these text boxes has to be made
-        /// here as well.
-        /// </summary>
         void TransformFifthValueText(object sender, EventArgs e)
         {
-            var value = twentiethTextBox.Text;
-            var cs = new ProfilePicker();
+            var value = fifthValueTextBox.Text;
+            value = new ProfilePicker().PickProfile(value);
+            fifthValueTextBox.Text = value;
 
-            value = cs.PickProfile(value);
-            twentiethTextBox.Text = value;
-
-            twentiethTextBox.Select();
+            fifthValueTextBox.Select();
         }
 
         void TransformSixthValueText(object sender, EventArgs e)
         {
-            var value = twentySecondTextBox.Text;
-            var cs = new MaterialPicker();
+            var value = sixthValueTextBox.Text;
+            value = new MaterialPicker().PickMaterial(value);
+            sixthValueTextBox.Text = value;
 
-            value = cs.PickMaterial(value);
-            twentySecondTextBox.Text = value;
-
-            twentySecondTextBox.Select();
+            sixthValueTextBox.Select();
         }
 
         /// <summary>
@@ -445,15 +425,15 @@ namespace MibeTec
         /// skipped so their text and images always stay readable. The exact type is compared, so a
         /// subclass of Label is still affected. Nested children are not visited.
         /// </summary>
-        void SetEnabledExceptLabels(System.Windows.Forms.Control.ControlCollection pControls, bool pEnable, params Control[] pExcludeingControls)
+        void SetEnabledExceptLabels(System.Windows.Forms.Control.ControlCollection pControls, bool pEnable, params Control[] pExcludedControls)
         {
-            List<Control> excludeingControls = new List<Control>();
-            excludeingControls.AddRange(pExcludeingControls);
+            List<Control> excludedControls = new List<Control>();
+            excludedControls.AddRange(pExcludedControls);
             foreach (Control c in pControls)
             {
                 // Excluded controls are matched by Name, not by reference. A control elsewhere
                 // with the same name is therefore also kept out of the change.
-                if (!ContainsControlName(c, excludeingControls) && c.GetType() != typeof(Label) && c.GetType() != typeof(PictureBox))
+                if (!ContainsControlName(c, excludedControls) && c.GetType() != typeof(Label) && c.GetType() != typeof(PictureBox))
                 {
                     c.Enabled = pEnable;
                 }
@@ -519,14 +499,14 @@ namespace MibeTec
         /// </summary>
         void SelectComboItem(ComboBox pCombo, string pstring)
         {
-            int index1 = pCombo.Items.IndexOf("NotUsed");
+            int notUsedIndex = pCombo.Items.IndexOf("NotUsed");
 
             int index = pCombo.Items.IndexOf(pstring);
             {
                 if (index >= 0)
                     pCombo.SelectedIndex = index;
-                else if (index1 >= 0)
-                    pCombo.SelectedIndex = index1;
+                else if (notUsedIndex >= 0)
+                    pCombo.SelectedIndex = notUsedIndex;
             }
         }
 
