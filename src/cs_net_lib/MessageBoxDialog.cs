@@ -11,15 +11,15 @@ namespace cs_net_lib
     {
         private string FormName = string.Empty;
 
-        private string[] locText1 = { L.M466129_1, L.M466129_1_1subset};
-        private string[] locText2 = { L.M466129_2, L.M466129_2_1subset};
+        private string[] okButtonText = { L.M466129_1, L.M466129_1_1subset};
+        private string[] showCheckBoxText = { L.M466129_2, L.M466129_2_1subset};
 
         CSLocalization localization = null;
 
         private System.ComponentModel.IContainer components = null;
-        private Button button1;
+        private Button okButton;
         private Label messageText;
-        private CheckBox checkBox1;
+        private CheckBox showCheckBox;
         private Label typeOfWarning;
         private Label email;
 
@@ -45,7 +45,7 @@ namespace cs_net_lib
 
         public bool CheckShow
         {
-            get { return this.checkBox1.Checked; }
+            get { return this.showCheckBox.Checked; }
         }
 
         public MessageBoxDialog()
@@ -56,8 +56,8 @@ namespace cs_net_lib
             // Runs after InitializeComponent, because the button and check box must exist before
             // their texts are set.
             this.localization = new CSLocalization("");
-            this.button1.Text = localization.GetText(locText1[0], locText1[1]);
-            this.checkBox1.Text = localization.GetText(locText2[0], locText2[1]);
+            this.okButton.Text = localization.GetText(okButtonText[0], okButtonText[1]);
+            this.showCheckBox.Text = localization.GetText(showCheckBoxText[0], showCheckBoxText[1]);
             // Keeps the dialog above other windows so it is not hidden behind the main
             // application.
             this.TopMost = true; 
@@ -88,21 +88,21 @@ namespace cs_net_lib
 
         private void InitializeComponent()
         {
-            this.button1 = new Button();
+            this.okButton = new Button();
             this.messageText = new Label();
-            this.checkBox1 = new CheckBox();
+            this.showCheckBox = new CheckBox();
             this.typeOfWarning = new Label();
             this.email = new Label();
             this.SuspendLayout();
             // 
-            // button1
+            // okButton
             // 
-            this.button1.Location = new System.Drawing.Point(12, 113);
-            this.button1.Name = TextLookup.asu(16965);
-            this.button1.Size = new System.Drawing.Size(90, 26);
-            this.button1.TabIndex = 0;
-            this.button1.UseVisualStyleBackColor = true;
-            this.button1.Click += new System.EventHandler(this.OnButtonOkClick);
+            this.okButton.Location = new System.Drawing.Point(12, 113);
+            this.okButton.Name = TextLookup.asu(16965);
+            this.okButton.Size = new System.Drawing.Size(90, 26);
+            this.okButton.TabIndex = 0;
+            this.okButton.UseVisualStyleBackColor = true;
+            this.okButton.Click += new System.EventHandler(this.OnButtonOkClick);
             // 
             // messageText
             // 
@@ -112,14 +112,14 @@ namespace cs_net_lib
             this.messageText.Size = new System.Drawing.Size(0, 13);
             this.messageText.TabIndex = 4;
             // 
-            // checkBox1
+            // showCheckBox
             // 
-            this.checkBox1.AutoSize = true;
-            this.checkBox1.Location = new System.Drawing.Point(12, 90);
-            this.checkBox1.Name = TextLookup.asu(16987);
-            this.checkBox1.Size = new System.Drawing.Size(15, 14);
-            this.checkBox1.TabIndex = 5;
-            this.checkBox1.UseVisualStyleBackColor = true;
+            this.showCheckBox.AutoSize = true;
+            this.showCheckBox.Location = new System.Drawing.Point(12, 90);
+            this.showCheckBox.Name = TextLookup.asu(16987);
+            this.showCheckBox.Size = new System.Drawing.Size(15, 14);
+            this.showCheckBox.TabIndex = 5;
+            this.showCheckBox.UseVisualStyleBackColor = true;
             // 
             // typeOfWarning
             // 
@@ -146,9 +146,9 @@ namespace cs_net_lib
             this.ClientSize = new System.Drawing.Size(417, 145);
             this.Controls.Add(this.email);
             this.Controls.Add(this.typeOfWarning);
-            this.Controls.Add(this.checkBox1);
+            this.Controls.Add(this.showCheckBox);
             this.Controls.Add(this.messageText);
-            this.Controls.Add(this.button1);
+            this.Controls.Add(this.okButton);
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;
             this.Name = TextLookup.asu(17291);
