@@ -13,7 +13,7 @@ using Tekla.Structures.Plugins;
 using Xunit;
 
 /// <summary>
-/// The dialog jobs D1-D4 and the library's message dialog (L1), with the forms open under Xvfb.
+/// The settings dialog and the library's message dialog, with the forms open under Xvfb.
 /// </summary>
 public class DialogTests : Host
 {
@@ -52,7 +52,7 @@ public class DialogTests : Host
     }
 
     [Fact]
-    public void D1_OpensWithEverySettingBoundAndTheFilterListsFilled()
+    public void OpensWithEverySettingBoundAndTheFilterListsFilled()
     {
         File.WriteAllText(Path.Combine(folder, "first." + L.M908538_2), "NAME A");
         File.WriteAllText(Path.Combine(folder, "attributes", "second." + L.M908538_2), "NAME B");
@@ -73,7 +73,7 @@ public class DialogTests : Host
     }
 
     [Fact]
-    public void D2_PickButtonsOpenTheirPickerAndWriteTheChoice()
+    public void PickButtonsOpenTheirPickerAndWriteTheChoice()
     {
         var fields = new[] { "firstValueTextBox", "secondValueTextBox", "thirdValueTextBox", "fourthValueTextBox", "fifthValueTextBox", "sixthValueTextBox" };
         var buttons = new[] { "firstButton", "secondButton", "thirdButton", "fourthButton", "fifthButton", "sixthButton" };
@@ -96,7 +96,7 @@ public class DialogTests : Host
     }
 
     [Fact]
-    public void D3_ButtonsHandTheValuesOnAndSetsRoundTrip()
+    public void ButtonsHandTheValuesOnAndSetsRoundTrip()
     {
         Beam beam = ObliqueCut(Beam(0));
         var form = OpenForm();
@@ -140,7 +140,7 @@ public class DialogTests : Host
     }
 
     [Fact]
-    public void D3_EveryUdaTickShowsAndModifyTakesTheTickedValueAlone()
+    public void EveryUdaTickShowsAndModifyTakesTheTickedValueAlone()
     {
         Beam beam = ObliqueCut(Beam(0));
         var form = OpenForm();
@@ -162,7 +162,7 @@ public class DialogTests : Host
     }
 
     [Fact]
-    public void D4_TabMovesTheFocusF1HasTheTopicAndThePositionIsKept()
+    public void TabMovesTheFocusF1HasTheTopicAndThePositionIsKept()
     {
         var form = OpenForm();
         TextBox name = Field<TextBox>(form, "firstTextBox");
@@ -178,7 +178,7 @@ public class DialogTests : Host
     }
 
     [Fact]
-    public void L1_MessageBoxDialogShowsItsMessageAndReportsCheckShowAfterOk()
+    public void MessageBoxDialogShowsItsMessageAndReportsCheckShowAfterOk()
     {
         using (var dialog = new MessageBoxDialog { MessageText = "hello" })
         {

@@ -10,7 +10,7 @@ using Tekla.Structures.Plugins;
 using Xunit;
 
 /// <summary>
-/// The run jobs R1-R10: the plug-in created and run as the host does, on beams of the stand-in.
+/// The plug-in created and run as the host does, on beams of the stand-in.
 /// </summary>
 public class PluginRunTests : Host
 {
@@ -20,7 +20,7 @@ public class PluginRunTests : Host
     }
 
     [Fact]
-    public void R1_ObliqueCutPlaneGivesOneChamferWithMeasuredSizes()
+    public void ObliqueCutPlaneGivesOneChamferWithMeasuredSizes()
     {
         PluginFormBase.CurrentValues["cClass"] = "7";
         PluginFormBase.CurrentValues["cProfile"] = "D20";
@@ -42,7 +42,7 @@ public class PluginRunTests : Host
     }
 
     [Fact]
-    public void R2_LengthwiseCutGivesOneNarrowing()
+    public void LengthwiseCutGivesOneNarrowing()
     {
         Beam beam = Beam(0);
         Cut(beam, new CutPlane(), new Point(0, 0, 50), new Vector(1, 0, 0), new Vector(0, 1, 0));
@@ -56,7 +56,7 @@ public class PluginRunTests : Host
     }
 
     [Fact]
-    public void R3_BoxNotchGivesOneNicheSizedFromTheNotch()
+    public void BoxNotchGivesOneNicheSizedFromTheNotch()
     {
         Beam beam = Beam(0);
         Box(beam, new Point(850, 0, 100), new Point(1100, 0, 100), "120*300");
@@ -71,7 +71,7 @@ public class PluginRunTests : Host
     }
 
     [Fact]
-    public void R3_BooleanLeavingOneFaceIsHandledLikeACutPlane()
+    public void BooleanLeavingOneFaceIsHandledLikeACutPlane()
     {
         Beam beam = Beam(0);
         var axis = new Vector(1, 0, -1).GetNormal();
@@ -84,7 +84,7 @@ public class PluginRunTests : Host
     }
 
     [Fact]
-    public void R4_FittingIsHandledLikeACutPlaneAndAStraightCutGivesNothing()
+    public void FittingIsHandledLikeACutPlaneAndAStraightCutGivesNothing()
     {
         Beam fitted = Beam(0);
         Cut(fitted, new Fitting(), new Point(900, 0, 0), new Vector(1, 0, 1), new Vector(0, -1, 0));
@@ -96,7 +96,7 @@ public class PluginRunTests : Host
     }
 
     [Fact]
-    public void R5_FilteredKindIsMadeOnlyOnMatchingBeams()
+    public void FilteredKindIsMadeOnlyOnMatchingBeams()
     {
         File.WriteAllText(Path.Combine(folder, "onlyA." + L.M908538_2), "NAME A\nPROFILE PL200*100\n");
         PluginFormBase.CurrentValues["CFilter"] = "onlyA";
@@ -113,7 +113,7 @@ public class PluginRunTests : Host
     }
 
     [Fact]
-    public void R6_UdasAreWrittenWithTheirTypeToTheKindsTheirSelectorNames()
+    public void UdasAreWrittenWithTheirTypeToTheKindsTheirSelectorNames()
     {
         var values = PluginFormBase.CurrentValues;
         values["UDA1Type"] = "1"; values["UDA1Value"] = "2,5"; values["UDA1Part"] = "0";
@@ -132,7 +132,7 @@ public class PluginRunTests : Host
     }
 
     [Fact]
-    public void R7_PartAddJoinsByWeldAssemblyOrSubAssembly()
+    public void PartAddJoinsByWeldAssemblyOrSubAssembly()
     {
         var made = new List<Beam>();
         var beams = new List<Beam>();
@@ -152,7 +152,7 @@ public class PluginRunTests : Host
     }
 
     [Fact]
-    public void R8_UnsetOrOutOfRangeSettingsTakeTheirDefaults()
+    public void UnsetOrOutOfRangeSettingsTakeTheirDefaults()
     {
         PluginFormBase.CurrentValues["ChamferLength"] = "";
         PluginFormBase.CurrentValues["PartAdd"] = "9";
@@ -167,7 +167,7 @@ public class PluginRunTests : Host
     }
 
     [Fact]
-    public void R9_NoPickOrAnUnselectableObjectMakesNothing()
+    public void NoPickOrAnUnselectableObjectMakesNothing()
     {
         Beam beam = ObliqueCut(Beam(0));
         int count = AllObjects().Count;
@@ -180,7 +180,7 @@ public class PluginRunTests : Host
     }
 
     [Fact]
-    public void R10_RotatedBeamsAreScannedInTheirTurnedSystem()
+    public void RotatedBeamsAreScannedInTheirTurnedSystem()
     {
         PluginFormBase.CurrentValues["nProfile"] = "20*20";
         Beam front = Beam(0);

@@ -12,7 +12,7 @@ using Tekla.Structures.Plugins;
 using Xunit;
 
 /// <summary>
-/// The rules the run and dialog jobs rest on.
+/// The rules that the plug-in's runs and the dialog rest on.
 /// </summary>
 public class RuleTests : Host
 {
