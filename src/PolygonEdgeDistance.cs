@@ -46,14 +46,14 @@ class PolygonEdgeDistance {
         double distance = Tekla.Structures.Geometry3d.Distance.PointToPoint(smallResults[0], smallResults[1]);
         // The span is the longer of the segment and the small outline's opposite side.
         MinSpanLength = getMax(distance, investLine.Length());
-        double midDistLine1Pl1 = Tekla.Structures.Geometry3d.Distance.PointToLineSegment(bigResults[0], investLine);
-        double midDistLine1Pl2 = Tekla.Structures.Geometry3d.Distance.PointToLineSegment(bigResults[1], investLine);
+        double bigFirstDistance = Tekla.Structures.Geometry3d.Distance.PointToLineSegment(bigResults[0], investLine);
+        double bigSecondDistance = Tekla.Structures.Geometry3d.Distance.PointToLineSegment(bigResults[1], investLine);
         // Each "min distance" is in fact the larger distance of the two free points from the
         // segment.
-        FirstPolygonMinDistance = getMax(midDistLine1Pl1, midDistLine1Pl2);
-        double midDistLine2Pl1 = Tekla.Structures.Geometry3d.Distance.PointToLineSegment(smallResults[0], investLine);
-        double midDistLine2Pl2 = Tekla.Structures.Geometry3d.Distance.PointToLineSegment(smallResults[1], investLine);
-        SecondPolygonMinDistance = getMax(midDistLine2Pl1, midDistLine2Pl2);
+        FirstPolygonMinDistance = getMax(bigFirstDistance, bigSecondDistance);
+        double smallFirstDistance = Tekla.Structures.Geometry3d.Distance.PointToLineSegment(smallResults[0], investLine);
+        double smallSecondDistance = Tekla.Structures.Geometry3d.Distance.PointToLineSegment(smallResults[1], investLine);
+        SecondPolygonMinDistance = getMax(smallFirstDistance, smallSecondDistance);
     }
     /// <summary>
     /// Ties return b.
